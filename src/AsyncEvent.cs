@@ -95,7 +95,6 @@ namespace Agilent.B1500.InterOpModels
                 }
                 handlers = null;
                 handlersMutex.Close();
-                handlersMutex = null;
             }
             catch
             {

@@ -64,7 +64,7 @@ namespace Agilent.B1500.InterOpModels
 			try
 			{
 				Stream s = new MemoryStream(this.buffer, 0, this.buffer.Length);
-				return new Bitmap(s);
+				return (Bitmap) Image.FromStream(s);
 			}
 			catch
 			{
@@ -125,7 +125,7 @@ namespace Agilent.B1500.InterOpModels
 				{
 					// Decoding once checks the file is a readable image before the buffer is
 					// replaced. On failure the old buffer stays.
-					new Bitmap(memory).Dispose();
+					Image.FromStream(memory).Dispose();
 					this.buffer = memory.ToArray();
 				}
 			}

@@ -96,7 +96,6 @@ namespace Agilent.B1500.InterOpModels
 
 					this.handlers      = null;
 					this.handlersMutex.Close();
-					this.handlersMutex = null;
 				}
 				catch {}
 			}
