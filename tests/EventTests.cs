@@ -16,9 +16,10 @@ public class EventTests
 		AutoResetEvent ran = new AutoResetEvent(false);
 		e.Asserted += delegate
 		{
+			int call = Interlocked.Increment(ref calls);
 			thread = Thread.CurrentThread.ManagedThreadId;
 			ran.Set();
-			if (Interlocked.Increment(ref calls) == 1)
+			if (call == 1)
 				throw new InvalidOperationException();
 		};
 
