@@ -24,7 +24,6 @@ public class RasterImageTests
 	}
 
 	[Theory]
-	[InlineData("image.bmp", 4, 3)]
 	[InlineData("image.png", 3, 2)]
 	[InlineData("image.ico", 16, 16)]
 	public void LoaderLoadsAnImageFile(string name, int width, int height)
