@@ -26,6 +26,11 @@ public class LifetimeTests
 		public Holder(object obj) : base(obj) {}
 	}
 
+	class Holders : MultiAutoRefHolder
+	{
+		public Holders(params object[] objs) : base(objs) {}
+	}
+
 	static bool Connected(string uri)
 	{
 		return RemotingServices.GetServerTypeForUri(uri) != null;
@@ -40,6 +45,7 @@ public class LifetimeTests
 
 		TypesafeAutoRef<ShortLived> autoRef = new TypesafeAutoRef<ShortLived>(obj);
 		AutoRefBox box = new AutoRefBox(obj);
+		Holders holders = new Holders(obj, null);
 		Holder holder = new Holder(obj);
 		Assert.Same(obj, autoRef.Obj);
 
@@ -48,6 +54,7 @@ public class LifetimeTests
 
 		autoRef.Dispose();
 		box.Dispose();
+		holders.Dispose();
 		Thread.Sleep(2500);
 		Assert.True(Connected(uri));
 
