@@ -109,6 +109,7 @@ namespace Agilent.B1500.InterOpModels
         private void StartDispatcher()
         {
             dispatcher = new Thread(Dispatch);
+            dispatcher.IsBackground = true;
             try
             {
                 dispatcher.Start();

@@ -110,6 +110,7 @@ namespace Agilent.B1500.InterOpModels
 		void StartDispatcher()
 		{
 			this.dispatcher = new Thread(new ThreadStart(Dispatch));
+			this.dispatcher.IsBackground = true;
 
 			try
 			{
