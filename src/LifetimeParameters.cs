@@ -40,8 +40,7 @@ namespace Agilent.B1500.InterOpModels
         }
 
         /// <summary>
-        /// This always returns the 60 second default. The environment lookup below is not called
-        /// anywhere in the shown code.
+        /// This always returns the 60 second default. The environment lookup below is not called.
         /// </summary>
         private static TimeSpan LookUpLeaseTime()
         {

@@ -135,7 +135,7 @@ public class PlatformTests
 				Directory.CreateDirectory(folder);
 				StaDaemonConfigReaderTests.WriteConfig(Path.Combine(folder, "StaDaemon.exe.config"), "false", depot);
 
-				// Under Mono the .NET section's Framework folder listing throws (see JOBS.md).
+				// Under Mono the .NET section's Framework folder listing throws (see the README).
 				Assert.Throws<ArgumentException>(() => PlatformInfo.Write(report));
 
 				string text = File.ReadAllText(report);
