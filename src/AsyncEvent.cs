@@ -24,8 +24,8 @@ namespace Agilent.B1500.InterOpModels
             // dispatcher takes as its signal to stop.
             this.handlers = new EventHandler(Fallback);
             this.handlersMutex = new Mutex();
-        this.dispatcher = null;
-        this.disposed = false;
+            this.dispatcher = null;
+            this.disposed = false;
         }
 
         public event EventHandler Asserted

@@ -133,7 +133,6 @@ namespace Agilent.B1500.InterOpModels
 			try
 			{
 				while (!this.disposed)
-
 					if (this.asserter.WaitOne(pollingSpan, false))
 					{
 						this.handlersMutex.WaitOne();
