@@ -59,8 +59,7 @@ namespace Agilent.B1500.InterOpModels
         public static List<string> GetInstalledFrameworksFromRegistry()
         {
             List<string> frameworkInfos = new List<string>();
-            RegistryKey key = null;
-            key = Registry.LocalMachine.OpenSubKey(RegKey.V2.Root);
+            RegistryKey key = Registry.LocalMachine.OpenSubKey(RegKey.V2.Root);
             if (key != null)
             {
                 using (key)

@@ -19,8 +19,8 @@ namespace Agilent.B1500.InterOpModels
 			foreach (string easyExpert in GetEasyEXPERTs())
 				writer.WriteLine("- {0}", easyExpert);
 
-			foreach (string ioLibrarySuit in GetIOLibrariesSuite())
-				writer.WriteLine("- {0}", ioLibrarySuit);
+			foreach (string ioLibrariesSuite in GetIOLibrariesSuite())
+				writer.WriteLine("- {0}", ioLibrariesSuite);
 
 		}
 
